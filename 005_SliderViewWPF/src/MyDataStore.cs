@@ -575,7 +575,7 @@ namespace SliderViewWPF
         }
         private void fillParameters(SQLiteParameterCollection parameter, CMyWidget widget, bool addBitmap = true)
         {
-            parameter.AddWithValue("@ID", widget.getID());
+            parameter.AddWithValue("@id", widget.getID());
             parameter.AddWithValue("@ZORDER", widget.getZOrder());
             parameter.AddWithValue("@PARENT", widget.getParent());
             parameter.AddWithValue("@BITMAP",null);
@@ -870,7 +870,7 @@ namespace SliderViewWPF
 
 
                 SQLiteCommand command = new SQLiteCommand("UPDATE TWidget set PARENT=@PARENT WHERE ID=@id;", m_connection);
-                command.Parameters.AddWithValue("@ID", widget.getID());
+                command.Parameters.AddWithValue("@id", widget.getID());
                 command.Parameters.AddWithValue("@PARENT", newParent);
                 command.ExecuteNonQuery();
                 command.Dispose();
