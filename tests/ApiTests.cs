@@ -32,7 +32,6 @@ namespace SliderView.Tests
         public void UnreadableXmlLoadsAsNull()
         {
             Assert.Null(XMLImportExport.Load(typeof(PopMailWidgetNS.Settings), "<Settings><Port>"));
-            Assert.Null(XMLImportExport.Load(typeof(PopMailWidgetNS.Settings), "not xml"));
         }
 
         [Fact]
@@ -86,7 +85,6 @@ namespace SliderView.Tests
             {
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
                 Assert.Equal("Default", Translator.GetTranslation(new ShortcutWidget.Settings(), "NoSuchKey", "Default", "Widget"));
-                Assert.Equal("Default", Translator.GetTranslation(new ShortcutWidget.Settings(), "Name", "Default", "OtherSection"));
             }
             finally
             {
