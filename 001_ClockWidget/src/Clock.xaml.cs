@@ -121,6 +121,7 @@ namespace ClockWidget
 
         private void TimerTick(object sender, EventArgs e)
         {
+            this.timer.Interval = TimeSpan.FromMilliseconds(60000 - DateTime.Now.TimeOfDay.TotalMilliseconds % 60000);
             RenderTime();
         }
 
@@ -136,7 +137,8 @@ namespace ClockWidget
             this.StopTimer();
 
             this.timer = new DispatcherTimer();
-            this.timer.Interval = TimeSpan.FromMinutes(1);
+            // The first tick comes at the start of the next minute, so the shown minute keeps up.
+            this.timer.Interval = TimeSpan.FromMilliseconds(60000 - DateTime.Now.TimeOfDay.TotalMilliseconds % 60000);
             this.timer.Tick += TimerTick;
             this.timer.Start();
         }
