@@ -100,7 +100,7 @@ namespace ShortcutWidget
         {
             var color = System.Drawing.Color.FromArgb(mcolor.A, mcolor.R, mcolor.G, mcolor.B);
 
-            string colStr = color.ToArgb().ToString("x");
+            string colStr = color.ToArgb().ToString("x8");
             colStr = "#" + colStr;
 
             return colStr;

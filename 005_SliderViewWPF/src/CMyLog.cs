@@ -2,9 +2,9 @@
  * Writes timestamped lines to one append-only log file whose path joins LogFileDir and
  * LogFileNameWithoutExtension, keeping only messages that pass the static Level threshold. All
  * state is static, so the directory, name and level must be set before write is called, and an
- * empty directory turns logging off. A static flag drops a message when another write is still
- * running. A rolling buffer of recent messages can be shown in a message box at the debug levels,
- * and deleteLogFile removes the file and resets that buffer.
+ * empty directory turns logging off. A static lock drops a message when another write is still
+ * running after 100 ms. A rolling buffer of the last 20 messages can be shown in a message box at
+ * the debug levels, and deleteLogFile removes the file and resets that buffer.
  */
 using System;
 using System.IO;
@@ -27,13 +27,14 @@ namespace SliderViewWPF
         public static string LogFileDir { get; set; }
         public static string LogFileNameWithoutExtension { get; set; }
         public static LogLevel Level { get; set; }
-        private static bool logFileLocked = false;
+        private static readonly object logFileLock = new object();
 
         /// <summary>
         /// Delete log file
         /// </summary>
         public static void deleteLogFile()
         {
+            Monitor.Enter(logFileLock);
             try
             {
                 if (LogFileDir.Length == 0)
@@ -45,7 +46,7 @@ namespace SliderViewWPF
                 File.Delete(logPath);
             }
             catch (Exception) { }
-            logFileLocked = false;
+            Monitor.Exit(logFileLock);
         }
 
         /// <summary>
@@ -72,14 +73,10 @@ namespace SliderViewWPF
         public static void write(LogLevel _level, string message)
         {
             //si le fichier de log est vérouillé on attend 100ms 
-            if (logFileLocked == true)
-            {
-                // A writer that finds the flag set waits once for 100 ms and then drops its
-                // message instead of blocking.
-                Thread.Sleep(100);
-                if (logFileLocked == true)
-                    return; //on aborde la journalisation
-            }
+            // A writer that finds the lock taken waits once for 100 ms and then drops its
+            // message instead of blocking.
+            if (!Monitor.TryEnter(logFileLock, 100))
+                return; //on aborde la journalisation
 
             try
             {
@@ -89,9 +86,6 @@ namespace SliderViewWPF
 
                 if (LogFileDir.Length == 0)
                     return;
-                // Set before formatting and cleared only after the file is closed, even when an
-                // exception is swallowed, so the flag spans the whole write.
-                logFileLocked = true;
                 //date time
                 string logLine = DateTime.Now.ToShortDateString().ToString() + " " + DateTime.Now.ToLongTimeString().ToString();
                 //level
@@ -122,40 +116,37 @@ namespace SliderViewWPF
                 string logPath = LogFileDir + "\\" + LogFileNameWithoutExtension + ".log";
 
                 //20 dernieres lignes du log
-                if (nbLineLast <= 20)
-                {
-                    // Messages are appended while the count is 20 or less, so starting from 0 the
-                    // buffer collects 21 messages; the next message restarts it with only that
-                    // message and a count of 0, after which it grows to 22 before the next
-                    // restart.
-                    Last20Log += message + "\n";
+                // Once 20 messages are held, each new one drops the oldest.
+                Last20Log += message + "\n";
+                if (nbLineLast < 20)
                     nbLineLast++;
-                }
                 else
-                {
-                    Last20Log = message + "\n";
-                    nbLineLast = 0;
-                }
+                    Last20Log = Last20Log.Substring(Last20Log.IndexOf('\n') + 1);
 
                 // Pops up the recent messages when Level is DEBUG_AND_MSGBOX, or when a
                 // DEBUG_AND_MSGBOX message arrives while Level is DEBUG; such messages get no
                 // level tag from the switch above.
                 if ((_level == LogLevel.DEBUG_AND_MSGBOX && Level == LogLevel.DEBUG) || Level == LogLevel.DEBUG_AND_MSGBOX)
                 {
-                    MessageBox.Show(Last20Log, "DEBUG : Log sliderview", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    // The lock is let go while the modal box is open, so other writes go on.
+                    Monitor.Exit(logFileLock);
+                    try { MessageBox.Show(Last20Log, "DEBUG : Log sliderview", MessageBoxButtons.OK, MessageBoxIcon.Asterisk); }
+                    finally { Monitor.Enter(logFileLock); }
                 }
                 //write log file
                 try
                 {
-                    StreamWriter sw = new StreamWriter(logPath, true);
-                    sw.WriteLine(logLine + message);
-                    sw.Flush();
-                    sw.Close();
+                    using (StreamWriter sw = new StreamWriter(logPath, true))
+                    {
+                        sw.WriteLine(logLine + message);
+                        sw.Flush();
+                        sw.Close();
+                    }
                 }
                 catch (Exception) { }
             }
             catch (Exception) { }
-            logFileLocked = false;
+            finally { Monitor.Exit(logFileLock); }
         }
     }
 }

@@ -136,6 +136,12 @@ namespace SliderViewWPF
                     xRight = position.X + widget.getWidth();
                 }
             }
+            // Only the GOBACK tile: the range is empty, as with no tile at all
+            if (xLeft > xRight)
+            {
+                xLeft = 0;
+                xRight = 0;
+            }
         }
 
         public void setFocusWidget(CMyWidget widget)

@@ -214,9 +214,6 @@ namespace SliderViewWPF
             ParameterCtrl.Text = m_widget.getShortcutParam();
             DirectoryCtrl.Text = m_widget.getShortcutDir();
 
-            //Bitmap
-            m_BitmapChanged = false;
-
             //Color
             System.Windows.Media.Color color = m_widget.getBackgroundColor1();
             // The widget's WPF colours become opaque System.Drawing colours on the buttons. Their
@@ -228,6 +225,9 @@ namespace SliderViewWPF
 
             //Icon
             initComboIconSize(m_Icon);
+
+            //Bitmap: cleared after the combo, whose SelectedIndexChanged sets it
+            m_BitmapChanged = false;
 
             UpdatePictureBox();
         }
@@ -241,6 +241,8 @@ namespace SliderViewWPF
         private void UpdatePictureBox()
         {
             //Display new picture
+            pictureCtrl.Image = null;
+            if (m_Picture != null) m_Picture.Dispose();
             m_Picture = null;
 
             System.Drawing.Size size = new System.Drawing.Size((int)m_widget.getWidth(),
@@ -270,6 +272,8 @@ namespace SliderViewWPF
                                      btnColor2.BackColor,
                                                     System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
                 g.FillRectangle(back, rect);
+                back.Dispose();
+                g.Dispose();
             }
 
             //Icons
@@ -289,6 +293,7 @@ namespace SliderViewWPF
                     // 32 on a 200x100 preview lands at (84, 34).
                     g.DrawImage(m_Icon, m_Picture.Width / 2 - sz / 2, m_Picture.Height / 2 - sz / 2, sz, sz);
                 }
+                g.Dispose();
             }
 
             //Update isplay
@@ -354,7 +359,10 @@ namespace SliderViewWPF
             {
                 try
                 {
-                    System.Drawing.Bitmap newBitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(openFileDialog.FileName);
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap newBitmap;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFileDialog.FileName))
+                        newBitmap = new System.Drawing.Bitmap(image);
                     // An empty image goes to the same catch as an unreadable file, so both show
                     // "Invalid picture".
                     if ((newBitmap.Width == 0) || (newBitmap.Height == 0))
@@ -547,7 +555,10 @@ namespace SliderViewWPF
             {
                 try
                 {
-                    System.Drawing.Bitmap newBitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(openFileDialog.FileName);
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap newBitmap;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFileDialog.FileName))
+                        newBitmap = new System.Drawing.Bitmap(image);
                     if ((newBitmap.Width == 0) || (newBitmap.Height == 0))
                         throw new Exception("bad size");
                     string fname = openFileDialog.FileName.ToLower();

@@ -235,6 +235,7 @@ namespace SliderViewWPF
             {
                 if (!CreateDatabase())
                 {
+                    m_connection.Close();
                     m_connection = null;
                     return null;
                 }
@@ -243,6 +244,7 @@ namespace SliderViewWPF
             {
                 if (!UpdateDatabase())
                 {
+                    m_connection.Close();
                     m_connection = null;
                     return null;
                 }
@@ -272,7 +274,7 @@ namespace SliderViewWPF
         {
             System.Drawing.Color color = System.Drawing.Color.FromArgb(mcolor.A, mcolor.R, mcolor.G, mcolor.B);
 
-            string scolor = color.ToArgb().ToString("x");
+            string scolor = color.ToArgb().ToString("x8");
             scolor = "#" + scolor;
             return scolor;
         }
@@ -301,11 +303,8 @@ namespace SliderViewWPF
                     CMyWidget widget = CreateWidgetFromReader(widgetmanager, dataReader, loadBitmap, loadWidgetDLL);
                     if (widget != null)
                     {
-                        if (loadBitmap)
-                        {
-                            widgetmanager.addWidget(widget);
-                            NbWidgetLoaded++;
-                        }
+                        widgetmanager.addWidget(widget);
+                        NbWidgetLoaded++;
                     }
 
                     }
@@ -828,6 +827,7 @@ namespace SliderViewWPF
                 }
                 dataReader.Close();
                 dataReader.Dispose();
+                command.Dispose();
 
                 // delete the offset 
                 deleteSCrollOffset(widgetID);

@@ -129,6 +129,8 @@ namespace SliderViewWPF
                         System.Windows.Media.Color.FromArgb(0, 0, 0, 0));
                     WhiteBorder.Visibility = Visibility.Hidden;
                     WidgetError.Visibility = Visibility.Hidden;
+                    if (m_WidgetControl != null)
+                        m_WidgetControl.Visibility = Visibility.Visible;
                 }
                 else if (state == WidgetState.LOADING)
                 {
@@ -138,6 +140,8 @@ namespace SliderViewWPF
                         System.Windows.Media.Color.FromArgb(45, 0xff, 0xff, 0xff));
                     WhiteBorder.Visibility = Visibility.Visible;
                     WidgetError.Visibility = Visibility.Hidden;
+                    if (m_WidgetControl != null)
+                        m_WidgetControl.Visibility = Visibility.Visible;
                 }
                 else if (state == WidgetState.ERROR)
                 {
@@ -146,8 +150,7 @@ namespace SliderViewWPF
                     m_3DGraphicElementContent.Background = new System.Windows.Media.SolidColorBrush(
                                             System.Windows.Media.Color.FromArgb(45, 0xff, 0xff, 0xff));
                     WhiteBorder.Visibility = Visibility.Visible;
-                    // Only this branch touches the hosted control's visibility, so after ERROR the
-                    // control stays hidden even when the state later returns to READY or LOADING.
+                    // The hosted control is hidden here and shown again by READY or LOADING.
                     if (m_WidgetControl != null)
                         m_WidgetControl.Visibility = Visibility.Hidden;
                     WidgetError.Visibility = Visibility.Visible;

@@ -30,9 +30,9 @@ namespace SliderViewWPF
 
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
-            saveSettings();
-
-            m_MainWindow.CloseSliderViewOptionView(true);
+            // An invalid background picture keeps the panel open, with nothing saved.
+            if (saveSettings())
+                m_MainWindow.CloseSliderViewOptionView(true);
         }
 
         private void BtnCancel_Click(object sender, RoutedEventArgs e)
@@ -86,8 +86,21 @@ namespace SliderViewWPF
 
         }
 
-        private void saveSettings()
+        private bool saveSettings()
         {
+            try
+            {
+                if (TxtBackgroundFile.Text.Trim().Length > 0)
+                {
+                    SliderView.API.CMyBitmap.createBrushFromBitmap(TxtBackgroundFile.Text, 100);
+                }
+            }
+            catch (Exception)
+            {
+                System.Windows.MessageBox.Show("Invalid picture", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return false;
+            }
+
             Properties.Settings.Default.proxyDomain = TxtProxyDomain.Text;
             Properties.Settings.Default.proxyPass = TxtProxyPassword.Password;
             int port = 0;
@@ -97,19 +110,6 @@ namespace SliderViewWPF
             Properties.Settings.Default.proxyUser = TxtProxyUser.Text;
 
             Properties.Settings.Default.BackgroundFile = TxtBackgroundFile.Text;
-
-            try
-            {
-                if (TxtBackgroundFile.Text.Trim().Length > 0)
-                {
-                    SliderView.API.CMyBitmap.createBrushFromBitmap(Properties.Settings.Default.BackgroundFile, 100);
-                }
-            }
-            catch (Exception)
-            {
-                System.Windows.MessageBox.Show("Invalid picture", "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                return;
-            }
 
             Properties.Settings.Default.openShortcutHotKey = (Shortcut)this.cmbHotkeyOpen.SelectedItem;
             Properties.Settings.Default.newWidgetHotKey = (Shortcut)this.cmbHotkeyCreate.SelectedItem;
@@ -127,13 +127,15 @@ namespace SliderViewWPF
             Properties.Settings.Default.unloadWidgetOnHide = chkUnloadWidgetOnHide.IsChecked.Value;
 
             Properties.Settings.Default.Save();
+            return true;
         }
 
         private void btnBrowseBackground_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.OpenFileDialog d = new System.Windows.Forms.OpenFileDialog();
 
-            d.InitialDirectory = Properties.Settings.Default.BackgroundFile;
+            string file = Properties.Settings.Default.BackgroundFile;
+            d.InitialDirectory = file.Length > 0 ? System.IO.Path.GetDirectoryName(file) : file;
             d.Filter = "All Files|*.*";
             d.FilterIndex = 0;
             d.CheckFileExists = true;
