@@ -34,12 +34,13 @@ namespace TodayWidgetNS
                 // The window ends at midnight 30 days ahead, e.g. a call at 15:00 on the 1st
                 // covers until 00:00 on the 31st.
                 query.EndTime = DateTime.Today.AddDays(1 * 30);
-                query.SortOrder = CalendarSortOrder.descending;
+                query.SortOrder = CalendarSortOrder.ascending;
 
                 EventFeed calendarFeed = service.Query(query);
                 if (calendarFeed.Entries.Count > 0)
                 {
-                    // Only the first entry of the descending-sorted result is used.
+                    // Only the first entry of the result sorted by ascending start time, the next
+                    // event, is used.
                     EventEntry entry = (EventEntry)calendarFeed.Entries[0];
 
                     result = new CalendarData();

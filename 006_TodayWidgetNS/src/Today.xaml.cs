@@ -194,7 +194,8 @@ namespace TodayWidgetNS
                             endTime = data.EndTime.ToShortDateString() + " " + endTime;
                         }
 
-                        Time.Text = time + " - " + endTime;
+                        // A failed query or an entry without times has no time to show.
+                        Time.Text = data.BeginTime == default(DateTime) ? "" : time + " - " + endTime;
                     }
                     else
                     {
