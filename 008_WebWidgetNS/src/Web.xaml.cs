@@ -60,7 +60,7 @@ namespace WebWidgetNS
 
         /// <summary>
         /// A new browser is created for each load and disposed in showDocument, once the page has
-        /// been drawn.
+        /// been drawn; one still loading is disposed here, when a new load replaces it, or at unload.
         /// </summary>
         private void LoadURL(string url)
         {
@@ -68,6 +68,7 @@ namespace WebWidgetNS
             Logo.Visibility = System.Windows.Visibility.Collapsed;
             LogoNoConnection.Visibility = System.Windows.Visibility.Collapsed;
 
+            if (browser != null) browser.Dispose();
             browser = new System.Windows.Forms.WebBrowser();
             browser.NewWindow += new System.ComponentModel.CancelEventHandler(browser_NewWindow);
             browser.ScriptErrorsSuppressed = true; 
@@ -109,6 +110,9 @@ namespace WebWidgetNS
 
         private void browser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
+            // It fires once per frame too; the page is drawn when the top document is complete.
+            if (browser.ReadyState != WebBrowserReadyState.Complete)
+                return;
             showDocument();
         }
 
@@ -118,6 +122,7 @@ namespace WebWidgetNS
             System.Drawing.Bitmap bm = new System.Drawing.Bitmap(browser.Width, browser.Height);
             browser.DrawToBitmap(bm, new System.Drawing.Rectangle(0, 0, browser.Width, browser.Height));
             m_siteImage = CMyBitmap.createBitmapImageFromBitmap(bm, new System.Drawing.Size(0,0), 100L);
+            bm.Dispose();
             // Freezing makes the image immutable, so the crop can read it and the
             // Dispatcher.Invoke in CropSiteBitmap can use it across threads.
             m_siteImage.Freeze(); 
@@ -180,7 +185,11 @@ namespace WebWidgetNS
 
         public void unload()
         {
-
+            if (browser != null)
+            {
+                browser.Dispose();
+                browser = null;
+            }
         }
 
         public void RefreshSettings()
@@ -212,7 +221,8 @@ namespace WebWidgetNS
 
         /// <summary>
         /// Offsets are truncated to whole pixels. For example, xoffset 120.6, yoffset 40.2 and a
-        /// 400 by 200 widget give the rectangle (120, 40, 400, 200).
+        /// 400 by 200 widget give the rectangle (120, 40, 400, 200). The rectangle is kept inside
+        /// the capture: it is at most the capture's size, and an offset too near the edge moves back.
         /// </summary>
         private void CropSiteBitmap()
         {
@@ -220,8 +230,11 @@ namespace WebWidgetNS
            if (m_siteImage != null)
             {
                 Size widgetSize = m_UIInterface.getSizeInPixel();
+                int width = Math.Min((int)widgetSize.Width, m_siteImage.PixelWidth);
+                int height = Math.Min((int)widgetSize.Height, m_siteImage.PixelHeight);
                 CroppedBitmap cb = new CroppedBitmap(m_siteImage,
-                    new Int32Rect((int)m_settings.xoffset, (int)m_settings.yoffset, (int)widgetSize.Width, (int)widgetSize.Height));
+                    new Int32Rect(Math.Min((int)m_settings.xoffset, m_siteImage.PixelWidth - width),
+                        Math.Min((int)m_settings.yoffset, m_siteImage.PixelHeight - height), width, height));
                 cb.Freeze();
                 // The cropped image begins at the chosen offset, so the viewer is scrolled back to
                 // 0,0. The UI update goes through the control's dispatcher.
