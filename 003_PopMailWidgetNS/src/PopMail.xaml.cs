@@ -142,6 +142,11 @@ namespace PopMailWidgetNS
                 {
                     timer.Stop();
                 }
+                // Without credentials there is no new mail to bounce for.
+                if (tileAnimTimer != null)
+                {
+                    tileAnimTimer.Stop();
+                }
                 return;
             }
             Tip.Visibility = Visibility.Hidden;
@@ -219,47 +224,46 @@ namespace PopMailWidgetNS
                         // steps block only this worker thread.
                         pop3Client.Connect(m_settings.Server, m_settings.Port, true);
                         pop3Client.Authenticate(user, password);
-                        // Everything inside this lambda, including the message-count and message
-                        // downloads, runs on the UI thread while the worker waits in Invoke.
-                        this.Dispatcher.Invoke(new Action(() =>
+                        // The message-count and message downloads run on this worker too; only the
+                        // label and timer updates go to the UI thread through Invoke.
+                        int count=0;
+                        try
                         {
-                            int count=0;
-                            try
+                            count = pop3Client.GetMessageCount();
+                            if (count != 0)
                             {
-                                count = pop3Client.GetMessageCount();
-                                if (count != 0)
+                                this.Dispatcher.Invoke(new Action(() => tileAnimTimer.Start()));
+                                // POP3 numbers messages from 1 to count, so this reads the
+                                // last one; with 3 messages it fetches message 3.
+                                OpenPop.Mime.Message message = pop3Client.GetMessage(count);
+                                if (message != null)
                                 {
-                                    tileAnimTimer.Start();  
-                                    // POP3 numbers messages from 1 to count, so this reads the
-                                    // last one; with 3 messages it fetches message 3.
-                                    OpenPop.Mime.Message message = pop3Client.GetMessage(count);
-                                    if (message != null)
+                                    MailMessage mssg = message.ToMailMessage();
+                                    this.Dispatcher.Invoke(new Action(() =>
                                     {
-                                        MailMessage mssg = message.ToMailMessage();
                                         Header.Text = mssg.Subject;
                                         // This shows the user part of the sender's address
                                         // followed by the full address in parentheses.
                                         From.Text = mssg.From.User + "(" + mssg.From.Address + ")";
                                         Body.Text = "";
-                                    }
+                                    }));
                                 }
-                                else
-                                {
-                                    tileAnimTimer.Stop();                      
-                                }
-                                pop3Client.Disconnect();
                             }
-                            catch (Exception ex)
+                            else
                             {
-                                // Errors after login go into the subject line; the count below
-                                // stays 0 if GetMessageCount itself failed.
-                                Header.Text = ex.Message;
+                                this.Dispatcher.Invoke(new Action(() => tileAnimTimer.Stop()));
                             }
-                            // Runs on both the success and the error path, so the count label
-                            // always reflects this fetch.
-                            UnreadCount.Text = count.ToString();
+                            pop3Client.Disconnect();
                         }
-                        ));
+                        catch (Exception ex)
+                        {
+                            // Errors after login go into the subject line; the count below
+                            // stays 0 if GetMessageCount itself failed.
+                            this.Dispatcher.Invoke(new Action(() => Header.Text = ex.Message));
+                        }
+                        // Runs on both the success and the error path, so the count label
+                        // always reflects this fetch.
+                        this.Dispatcher.Invoke(new Action(() => UnreadCount.Text = count.ToString()));
                     }
                     catch (Exception ex)
                     {  
@@ -271,6 +275,11 @@ namespace PopMailWidgetNS
                          {
                              UnreadCount.Text = "0";
                         }));
+                    }
+                    finally
+                    {
+                        // Closes the connection whether the fetch failed or not.
+                        pop3Client.Dispose();
                     }
                 
                 }

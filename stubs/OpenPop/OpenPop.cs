@@ -8,7 +8,7 @@ using MimeKit;
 
 namespace OpenPop.Pop3
 {
-    public class Pop3Client
+    public class Pop3Client : System.IDisposable
     {
         private MailKit.Net.Pop3.Pop3Client m_Client = new MailKit.Net.Pop3.Pop3Client();
 
@@ -35,6 +35,11 @@ namespace OpenPop.Pop3
         public void Disconnect()
         {
             m_Client.Disconnect(true);
+        }
+
+        public void Dispose()
+        {
+            m_Client.Dispose();
         }
     }
 }
