@@ -130,14 +130,17 @@ namespace ShortcutWidget
                 try
                 {
 
-                    System.Drawing.Bitmap bmp = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(openFile.FileName);
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap bmp;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFile.FileName))
+                        bmp = new System.Drawing.Bitmap(image);
                     if (bmp.Width == 0 || bmp.Height == 0)
                     {
                         throw new System.Exception("bad size");
                     }
 
                     string nameLower = openFile.FileName.ToLower();
-                    if (nameLower.EndsWith(".bmp") || nameLower.EndsWith(".jpg") || nameLower.EndsWith(".jepg"))
+                    if (nameLower.EndsWith(".bmp") || nameLower.EndsWith(".jpg") || nameLower.EndsWith(".jpeg"))
                     {
                         m_alphaBitmap = false;
                     }
@@ -145,6 +148,7 @@ namespace ShortcutWidget
                         m_alphaBitmap = true;
                     }
 
+                    if (m_Bitmap != null) m_Bitmap.Dispose();
                     m_Bitmap = bmp;
                     m_Icon = null;
                     UpdatePictureBox();
@@ -205,7 +209,11 @@ namespace ShortcutWidget
         {
             cmbIconSize.SelectionChanged -= cmbIconSize_SelectionChanged;
             cmbIconSize.SelectedIndex = 0;
-            if (icon == null) return;
+            if (icon == null)
+            {
+                cmbIconSize.SelectionChanged += cmbIconSize_SelectionChanged;
+                return;
+            }
             switch (icon.Width)
             {
                 case 16: cmbIconSize.SelectedIndex = 1; break;
@@ -319,13 +327,16 @@ namespace ShortcutWidget
             {
                 try
                 {
-                    System.Drawing.Bitmap icon = (System.Drawing.Bitmap)System.Drawing.Image.FromFile(openFile.FileName);
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap icon;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFile.FileName))
+                        icon = new System.Drawing.Bitmap(image);
                     if (icon.Width == 0 || icon.Height == 0)
                     {
                         throw new System.Exception("bad size");
                     }
                     string nameLower = openFile.FileName.ToLower();
-                    if (nameLower.EndsWith(".bmp") || nameLower.EndsWith(".jpg") || nameLower.EndsWith(".jepg"))
+                    if (nameLower.EndsWith(".bmp") || nameLower.EndsWith(".jpg") || nameLower.EndsWith(".jpeg"))
                     {
                         m_alphaBitmap = false;
                     }
@@ -334,6 +345,7 @@ namespace ShortcutWidget
                         m_alphaBitmap = true;
                     }
 
+                    if (m_Icon != null) m_Icon.Dispose();
                     this.m_Icon = icon;
                     initComboIconSize(m_Icon);
                     m_Bitmap = null;
