@@ -1,401 +1,674 @@
 /*
- * Declares, places and wires the dialog's controls. Every Click, Leave, SelectedIndexChanged and
- * Load handler named here is implemented in the other half of WidgetPropertiesFrm. The combo lists
- * "Original" first and then sizes in pixels. That order matches the index-to-size switches in the
- * handler code, so reordering the entries changes which size is applied.
+ * Edits one CMyWidget through a modal form. The constructor decodes the widget's stored background
+ * and icon bytes, and initFormFromWidget copies the title, shortcut fields and gradient colours
+ * into the controls. UpdatePictureBox redraws a preview whenever a picture, colour or icon size
+ * changes. Image edits touch only the form's own fields (m_Bitmap, m_Icon, m_alphaBitmap) and set
+ * m_BitmapChanged; nothing reaches the widget until updateWidgetFromForm runs, either from OK or
+ * before browsing for the shortcut. Cancel closes without writing back.
  */
+using SliderView.API;
+using System;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Imaging;
+using System.Windows.Interop;
+using System.Drawing.Imaging;
+using System.Linq.Expressions;
+
 namespace SliderViewWPF
 {
-    partial class WidgetPropertiesFrm
+    public partial class WidgetPropertiesFrm : Form
     {
         /// <summary>
-        /// Required designer variable.
+        /// The widget being edited; every read at open time and every write on OK goes through it.
         /// </summary>
-        private System.ComponentModel.IContainer components = null;
+        private CMyWidget m_widget;
+        /// <summary>
+        /// Preview image last composed by UpdatePictureBox and shown in pictureCtrl; it is rebuilt
+        /// from scratch on each call.
+        /// </summary>
+        private System.Drawing.Bitmap m_Picture = null;
+        /// <summary>
+        /// Pending background picture; null means no background, and the preview then falls back to
+        /// the gradient colours.
+        /// </summary>
+        private System.Drawing.Bitmap m_Bitmap = null;
+        private System.Drawing.Bitmap m_Icon = null;
+        /// <summary>
+        /// Set by any picture, icon or icon-size change. updateWidgetFromForm writes the background
+        /// and icon only when it is true, so text and colour edits alone leave the stored images
+        /// untouched.
+        /// </summary>
+        private bool m_BitmapChanged = false;
 
         /// <summary>
-        /// Clean up any resources being used.
+        /// Chooses ALPHABITMAP or BITMAP for the background when it is written on OK. Clipboard
+        /// bitmaps and .bmp/.jpg/.jpeg files clear it; other files and extracted icons set it.
         /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
+        private bool m_alphaBitmap = true;
+
+        public WidgetPropertiesFrm(CMyWidget widget)
         {
-            // components holds only container-registered components; the controls in Controls are
-            // disposed through the base Form call.
-            if (disposing && (components != null))
+            InitializeComponent();
+
+            m_BitmapChanged = false;
+            m_widget = widget;
+
+            //Load Bitmap
+            byte[] buffer = m_widget.getBitmapData();
+            m_Bitmap = null;
+            if (buffer != null)
             {
-                components.Dispose();
+                // Stored bytes are decoded through CMyBitmap; a null buffer leaves m_Bitmap null,
+                // meaning no background.
+                System.Drawing.Bitmap raw_bitmap = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
+                m_Bitmap = raw_bitmap;
             }
-            base.Dispose(disposing);
+
+            //Load Icon
+            buffer = m_widget.getIconData();
+            m_Icon = null;
+            if (buffer != null)
+            {
+                // Same decoding for the icon; a null buffer leaves m_Icon null.
+                System.Drawing.Bitmap raw_bitmap = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
+                m_Icon = raw_bitmap;
+            }
+
+            // Setting the index raises SelectedIndexChanged, whose handler redraws and sets
+            // m_BitmapChanged. initFormFromWidget runs afterwards and clears that flag, so opening
+            // the form counts as no change.
+            cmbIconSize.SelectedIndex = 0;
+
+            initFormFromWidget();
         }
 
-        #region Windows Form Designer generated code
 
         /// <summary>
-        /// Required method for Designer support - do not modify
-        /// the contents of this method with the code editor.
+        /// Copies the controls back to the widget. Text fields and colours are always written; the
+        /// background and icon only when m_BitmapChanged is set.
         /// </summary>
-        private void InitializeComponent()
+        private void updateWidgetFromForm()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(WidgetPropertiesFrm));
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
-            this.TitleCtrl = new System.Windows.Forms.TextBox();
-            this.shortcutCtrl = new System.Windows.Forms.TextBox();
-            this.ParameterCtrl = new System.Windows.Forms.TextBox();
-            this.DirectoryCtrl = new System.Windows.Forms.TextBox();
-            this.BtnBrowse = new System.Windows.Forms.Button();
-            this.BtnChangePicture = new System.Windows.Forms.Button();
-            this.pictureCtrl = new System.Windows.Forms.PictureBox();
-            this.BtnOK = new System.Windows.Forms.Button();
-            this.BtnCancel = new System.Windows.Forms.Button();
-            this.btnGeticon = new System.Windows.Forms.Button();
-            this.btnFromClipboard = new System.Windows.Forms.Button();
-            this.btnColor1 = new System.Windows.Forms.Button();
-            this.label5 = new System.Windows.Forms.Label();
-            this.label6 = new System.Windows.Forms.Label();
-            this.btnColor2 = new System.Windows.Forms.Button();
-            this.btnLoadIcon = new System.Windows.Forms.Button();
-            this.btnRemoveIcon = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
-            this.btnIconFromClipboard = new System.Windows.Forms.Button();
-            this.label7 = new System.Windows.Forms.Label();
-            this.cmbIconSize = new System.Windows.Forms.ComboBox();
-            this.label8 = new System.Windows.Forms.Label();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureCtrl)).BeginInit();
-            this.SuspendLayout();
-            // 
-            // label1
-            // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(73, 19);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(33, 13);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Title :";
-            // 
-            // label2
-            // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(55, 370);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(53, 13);
-            this.label2.TabIndex = 0;
-            this.label2.Text = "Shortcut :";
-            // 
-            // label3
-            // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(42, 397);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(66, 13);
-            this.label3.TabIndex = 0;
-            this.label3.Text = "Parameters :";
-            // 
-            // label4
-            // 
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(53, 424);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(55, 13);
-            this.label4.TabIndex = 0;
-            this.label4.Text = "Directory :";
-            // 
-            // TitleCtrl
-            // 
-            this.TitleCtrl.Location = new System.Drawing.Point(114, 14);
-            this.TitleCtrl.Name = "TitleCtrl";
-            this.TitleCtrl.Size = new System.Drawing.Size(394, 20);
-            this.TitleCtrl.TabIndex = 1;
-            // 
-            // shortcutCtrl
-            // 
-            this.shortcutCtrl.Location = new System.Drawing.Point(114, 367);
-            this.shortcutCtrl.Name = "shortcutCtrl";
-            this.shortcutCtrl.Size = new System.Drawing.Size(394, 20);
-            this.shortcutCtrl.TabIndex = 1;
-            this.shortcutCtrl.Leave += new System.EventHandler(this.shortcutCtrl_Leave);
-            // 
-            // ParameterCtrl
-            // 
-            this.ParameterCtrl.Location = new System.Drawing.Point(114, 394);
-            this.ParameterCtrl.Name = "ParameterCtrl";
-            this.ParameterCtrl.Size = new System.Drawing.Size(394, 20);
-            this.ParameterCtrl.TabIndex = 1;
-            // 
-            // DirectoryCtrl
-            // 
-            this.DirectoryCtrl.Location = new System.Drawing.Point(114, 421);
-            this.DirectoryCtrl.Name = "DirectoryCtrl";
-            this.DirectoryCtrl.Size = new System.Drawing.Size(394, 20);
-            this.DirectoryCtrl.TabIndex = 1;
-            // 
-            // BtnBrowse
-            // 
-            this.BtnBrowse.Location = new System.Drawing.Point(511, 367);
-            this.BtnBrowse.Name = "BtnBrowse";
-            this.BtnBrowse.Size = new System.Drawing.Size(37, 20);
-            this.BtnBrowse.TabIndex = 2;
-            this.BtnBrowse.Text = "...";
-            this.BtnBrowse.UseVisualStyleBackColor = true;
-            this.BtnBrowse.Click += new System.EventHandler(this.BtnBrowse_Click);
-            // 
-            // BtnChangePicture
-            // 
-            this.BtnChangePicture.Location = new System.Drawing.Point(23, 68);
-            this.BtnChangePicture.Name = "BtnChangePicture";
-            this.BtnChangePicture.Size = new System.Drawing.Size(135, 31);
-            this.BtnChangePicture.TabIndex = 3;
-            this.BtnChangePicture.Text = "Load bitmap";
-            this.BtnChangePicture.UseVisualStyleBackColor = true;
-            this.BtnChangePicture.Click += new System.EventHandler(this.BtnChangePicture_Click);
-            // 
-            // pictureCtrl
-            // 
-            this.pictureCtrl.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.pictureCtrl.Location = new System.Drawing.Point(167, 71);
-            this.pictureCtrl.Name = "pictureCtrl";
-            this.pictureCtrl.Size = new System.Drawing.Size(250, 204);
-            this.pictureCtrl.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
-            this.pictureCtrl.TabIndex = 4;
-            this.pictureCtrl.TabStop = false;
-            this.pictureCtrl.Click += new System.EventHandler(this.pictureCtrl_Click);
-            // 
-            // BtnOK
-            // 
-            this.BtnOK.Location = new System.Drawing.Point(185, 466);
-            this.BtnOK.Name = "BtnOK";
-            this.BtnOK.Size = new System.Drawing.Size(99, 31);
-            this.BtnOK.TabIndex = 5;
-            this.BtnOK.Text = "OK";
-            this.BtnOK.UseVisualStyleBackColor = true;
-            this.BtnOK.Click += new System.EventHandler(this.BtnOK_Click);
-            // 
-            // BtnCancel
-            // 
-            this.BtnCancel.Location = new System.Drawing.Point(302, 466);
-            this.BtnCancel.Name = "BtnCancel";
-            this.BtnCancel.Size = new System.Drawing.Size(99, 31);
-            this.BtnCancel.TabIndex = 5;
-            this.BtnCancel.Text = "Cancel";
-            this.BtnCancel.UseVisualStyleBackColor = true;
-            this.BtnCancel.Click += new System.EventHandler(this.BtnCancel_Click);
-            // 
-            // btnGeticon
-            // 
-            this.btnGeticon.Location = new System.Drawing.Point(428, 103);
-            this.btnGeticon.Name = "btnGeticon";
-            this.btnGeticon.Size = new System.Drawing.Size(135, 31);
-            this.btnGeticon.TabIndex = 3;
-            this.btnGeticon.Text = "Get icon from file";
-            this.btnGeticon.UseVisualStyleBackColor = true;
-            this.btnGeticon.Click += new System.EventHandler(this.btnGeticon_Click);
-            // 
-            // btnFromClipboard
-            // 
-            this.btnFromClipboard.Location = new System.Drawing.Point(23, 100);
-            this.btnFromClipboard.Name = "btnFromClipboard";
-            this.btnFromClipboard.Size = new System.Drawing.Size(135, 31);
-            this.btnFromClipboard.TabIndex = 3;
-            this.btnFromClipboard.Text = "Bitmap from clipboard";
-            this.btnFromClipboard.UseVisualStyleBackColor = true;
-            this.btnFromClipboard.Click += new System.EventHandler(this.btnFromClipboard_Click);
-            // 
-            // btnColor1
-            // 
-            this.btnColor1.BackColor = System.Drawing.Color.Silver;
-            this.btnColor1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnColor1.Location = new System.Drawing.Point(167, 281);
-            this.btnColor1.Name = "btnColor1";
-            this.btnColor1.Size = new System.Drawing.Size(91, 26);
-            this.btnColor1.TabIndex = 6;
-            this.btnColor1.UseVisualStyleBackColor = false;
-            this.btnColor1.Click += new System.EventHandler(this.btnColor1_Click);
-            // 
-            // label5
-            // 
-            this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(115, 288);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(46, 13);
-            this.label5.TabIndex = 0;
-            this.label5.Text = "Color 1 :";
-            // 
-            // label6
-            // 
-            this.label6.AutoSize = true;
-            this.label6.Location = new System.Drawing.Point(274, 288);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(46, 13);
-            this.label6.TabIndex = 0;
-            this.label6.Text = "Color 2 :";
-            this.label6.Click += new System.EventHandler(this.label6_Click);
-            // 
-            // btnColor2
-            // 
-            this.btnColor2.BackColor = System.Drawing.Color.Silver;
-            this.btnColor2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnColor2.Location = new System.Drawing.Point(326, 281);
-            this.btnColor2.Name = "btnColor2";
-            this.btnColor2.Size = new System.Drawing.Size(91, 26);
-            this.btnColor2.TabIndex = 6;
-            this.btnColor2.UseVisualStyleBackColor = false;
-            this.btnColor2.Click += new System.EventHandler(this.btnColor2_Click);
-            // 
-            // btnLoadIcon
-            // 
-            this.btnLoadIcon.Location = new System.Drawing.Point(428, 71);
-            this.btnLoadIcon.Name = "btnLoadIcon";
-            this.btnLoadIcon.Size = new System.Drawing.Size(135, 31);
-            this.btnLoadIcon.TabIndex = 3;
-            this.btnLoadIcon.Text = "Load icon";
-            this.btnLoadIcon.UseVisualStyleBackColor = true;
-            this.btnLoadIcon.Click += new System.EventHandler(this.btnLoadIcon_Click);
-            // 
-            // btnRemoveIcon
-            // 
-            this.btnRemoveIcon.Location = new System.Drawing.Point(428, 244);
-            this.btnRemoveIcon.Name = "btnRemoveIcon";
-            this.btnRemoveIcon.Size = new System.Drawing.Size(135, 31);
-            this.btnRemoveIcon.TabIndex = 3;
-            this.btnRemoveIcon.Text = "Remove icon";
-            this.btnRemoveIcon.UseVisualStyleBackColor = true;
-            this.btnRemoveIcon.Click += new System.EventHandler(this.btnRemoveIcon_Click);
-            // 
-            // button1
-            // 
-            this.button1.Location = new System.Drawing.Point(23, 244);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(135, 31);
-            this.button1.TabIndex = 3;
-            this.button1.Text = "Remove bitmap";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
-            // 
-            // btnIconFromClipboard
-            // 
-            this.btnIconFromClipboard.Location = new System.Drawing.Point(428, 135);
-            this.btnIconFromClipboard.Name = "btnIconFromClipboard";
-            this.btnIconFromClipboard.Size = new System.Drawing.Size(135, 31);
-            this.btnIconFromClipboard.TabIndex = 3;
-            this.btnIconFromClipboard.Text = "Icon from clipboard";
-            this.btnIconFromClipboard.UseVisualStyleBackColor = true;
-            this.btnIconFromClipboard.Click += new System.EventHandler(this.btnIconFromClipboard_Click);
-            // 
-            // label7
-            // 
-            this.label7.AutoSize = true;
-            this.label7.Location = new System.Drawing.Point(423, 189);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(33, 13);
-            this.label7.TabIndex = 0;
-            this.label7.Text = "Size :";
-            // 
-            // cmbIconSize
-            // 
-            this.cmbIconSize.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmbIconSize.FormattingEnabled = true;
-            this.cmbIconSize.Items.AddRange(new object[] {
-            "Original",
-            "16",
-            "32",
-            "48",
-            "64",
-            "72",
-            "128",
-            "256"});
-            this.cmbIconSize.Location = new System.Drawing.Point(459, 186);
-            this.cmbIconSize.Name = "cmbIconSize";
-            this.cmbIconSize.Size = new System.Drawing.Size(83, 21);
-            this.cmbIconSize.TabIndex = 7;
-            this.cmbIconSize.SelectedIndexChanged += new System.EventHandler(this.cmbIconSize_SelectedIndexChanged);
-            // 
-            // label8
-            // 
-            this.label8.AutoSize = true;
-            this.label8.Location = new System.Drawing.Point(546, 190);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(19, 13);
-            this.label8.TabIndex = 0;
-            this.label8.Text = "Px";
-            // 
-            // WidgetPropertiesFrm
-            // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(588, 510);
-            this.Controls.Add(this.cmbIconSize);
-            this.Controls.Add(this.btnColor2);
-            this.Controls.Add(this.btnColor1);
-            this.Controls.Add(this.BtnCancel);
-            this.Controls.Add(this.BtnOK);
-            this.Controls.Add(this.pictureCtrl);
-            this.Controls.Add(this.btnIconFromClipboard);
-            this.Controls.Add(this.btnFromClipboard);
-            this.Controls.Add(this.btnLoadIcon);
-            this.Controls.Add(this.button1);
-            this.Controls.Add(this.btnRemoveIcon);
-            this.Controls.Add(this.btnGeticon);
-            this.Controls.Add(this.BtnChangePicture);
-            this.Controls.Add(this.BtnBrowse);
-            this.Controls.Add(this.DirectoryCtrl);
-            this.Controls.Add(this.ParameterCtrl);
-            this.Controls.Add(this.shortcutCtrl);
-            this.Controls.Add(this.TitleCtrl);
-            this.Controls.Add(this.label4);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.label6);
-            this.Controls.Add(this.label8);
-            this.Controls.Add(this.label7);
-            this.Controls.Add(this.label5);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.label1);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Name = "WidgetPropertiesFrm";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.Text = "Widget Properties";
-            this.TopMost = true;
-            this.Load += new System.EventHandler(this.WidgetPropertiesFrm_Load);
-            ((System.ComponentModel.ISupportInitialize)(this.pictureCtrl)).EndInit();
-            this.ResumeLayout(false);
-            this.PerformLayout();
+            //Update shortcut        
+            m_widget.setShortcut(shortcutCtrl.Text);
+            m_widget.setShortcutDir(DirectoryCtrl.Text);
+            m_widget.setShortcutParam(ParameterCtrl.Text);
+
+            //Update title
+            m_widget.setTitle(TitleCtrl.Text);
+
+            //Update bitmap
+            if (m_BitmapChanged)
+            {
+                if (m_Bitmap != null)
+                {
+                    m_widget.SetBitmap(m_Bitmap);
+                    // The alpha type is set on the CMyBitmap the widget now holds, so this must
+                    // follow SetBitmap.
+                    if (m_alphaBitmap) m_widget.getBitmap().setAlphaType(CMyBitmap.MyBitmapType.ALPHABITMAP);
+                    else m_widget.getBitmap().setAlphaType(CMyBitmap.MyBitmapType.BITMAP);
+                    // With a background, the widget takes the picture's pixel size; for example, a
+                    // 300x150 file gives a 300x150 widget.
+                    m_widget.SetSize(m_Bitmap.Width, m_Bitmap.Height);
+                }
+                else
+                {
+                    m_widget.SetBitmap((CMyBitmap)null);
+                }
+
+                if (m_Icon != null)
+                {
+                    int w = getIconSizeFromCombo();
+                    if (w != -1)
+                    {
+                        // The icon is resampled to a square of the chosen size before being
+                        // stored, for example 48x48 for index 3. m_Icon itself is replaced, so the
+                        // form keeps the resized copy; "Original" (-1) keeps the icon's own size.
+                        m_Icon = CMyBitmap.getThumbnail(m_Icon, w, w);
+                    }
+                    if (m_Bitmap == null)
+                    {
+                        // With no background, the widget is sized to the icon only if it had no
+                        // icon before. getIcon is read before SetIcon, so it still reflects the
+                        // old icon.
+                        if (m_widget.getIcon() == null)
+                        {
+                            m_widget.SetSize(m_Icon.Width, m_Icon.Height);
+                        }
+                    }
+                    m_widget.SetIcon(m_Icon);
+                    // Re-selects the combo entry matching the stored icon's width, for example
+                    // index 3 for a 48-wide icon.
+                    initComboIconSize(m_Icon);
+                }
+                else
+                {
+                    m_widget.SetIcon((CMyBitmap)null);
+                }
+            }
+
+            //Update Background
+            System.Drawing.Color c1 = btnColor1.BackColor;
+            System.Drawing.Color c2 = btnColor2.BackColor;
+            // Alpha is forced to 255 in both directions of the conversion, so the stored gradient
+            // colours are always opaque.
+            m_widget.SetBackgroundcolor(System.Windows.Media.Color.FromArgb(255, c1.R, c1.G, c1.B),
+                                        System.Windows.Media.Color.FromArgb(255, c2.R, c2.G, c2.B));
+        }
+
+        /// <summary>
+        /// Maps the combo index to an icon edge in pixels; for example, index 6 gives 128. Index 0
+        /// ("Original") and any unlisted index, including -1 for no selection, give -1, meaning
+        /// keep the icon's own size.
+        /// </summary>
+        private int getIconSizeFromCombo()
+        {
+            switch (cmbIconSize.SelectedIndex)
+            {
+                case 0: return -1;
+                case 1: return 16;
+                case 2: return 32;
+                case 3: return 48;
+                case 4: return 64;
+                case 5: return 72;
+                case 6: return 128;
+                case 7: return 256;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Inverse of getIconSizeFromCombo, keyed on width only. A 48-wide icon selects index 3,
+        /// while a null icon or an unlisted width such as 40 leaves "Original" selected.
+        /// </summary>
+        private void initComboIconSize(System.Drawing.Bitmap icon)
+        {
+            cmbIconSize.SelectedIndex = 0;
+            if (icon == null) return;
+            switch (icon.Width)
+            {
+                case 16: cmbIconSize.SelectedIndex = 1; break;
+                case 32: cmbIconSize.SelectedIndex = 2; break;
+                case 48: cmbIconSize.SelectedIndex = 3; break;
+                case 64: cmbIconSize.SelectedIndex = 4; break;
+                case 72: cmbIconSize.SelectedIndex = 5; break;
+                case 128:  cmbIconSize.SelectedIndex = 6; break;
+                case 256: cmbIconSize.SelectedIndex = 7; break;
+            }
+        }
+
+        /// <summary>
+        /// Fills the controls from the widget, clears m_BitmapChanged and redraws. The images come
+        /// from m_Bitmap and m_Icon, which the constructor filled before calling this.
+        /// </summary>
+        private void initFormFromWidget(bool initBitmap = false)
+        {
+            //Widget Title
+            TitleCtrl.Text = m_widget.getTitle();
+
+            //Widgets shortcut
+            shortcutCtrl.Text = (m_widget.getShortcut());
+            ParameterCtrl.Text = m_widget.getShortcutParam();
+            DirectoryCtrl.Text = m_widget.getShortcutDir();
+
+            //Color
+            System.Windows.Media.Color color = m_widget.getBackgroundColor1();
+            // The widget's WPF colours become opaque System.Drawing colours on the buttons. Their
+            // BackColor is the form's colour state, read by UpdatePictureBox and
+            // updateWidgetFromForm.
+            btnColor1.BackColor = (System.Drawing.Color.FromArgb(255, color.R, color.G, color.B));
+            color = m_widget.getBackgroundColor2();
+            btnColor2.BackColor = (System.Drawing.Color.FromArgb(255, color.R, color.G, color.B));
+
+            //Icon
+            initComboIconSize(m_Icon);
+
+            //Bitmap: cleared after the combo, whose SelectedIndexChanged sets it
+            m_BitmapChanged = false;
+
+            UpdatePictureBox();
+        }
+
+        /// <summary>
+        /// Composes the preview at the widget's current width and height. A background picture is
+        /// stretched to that size. Otherwise the icon or a blank 32-bit surface is used, and a
+        /// horizontal gradient runs over the whole surface from colour 1 on the left to colour 2 on
+        /// the right. The icon is then drawn centred on top.
+        /// </summary>
+        private void UpdatePictureBox()
+        {
+            //Display new picture
+            pictureCtrl.Image = null;
+            if (m_Picture != null) m_Picture.Dispose();
+            m_Picture = null;
+
+            System.Drawing.Size size = new System.Drawing.Size((int)m_widget.getWidth(),
+                (int)m_widget.getHeight());
+            //If there is a bitmap to display
+            if (m_Bitmap != null)
+            {
+                m_Picture = new System.Drawing.Bitmap(m_Bitmap, size);
+            }
+            else
+            {
+                //se base sur la taille de l'icon s'il existe, sinon sur le backrgound color 
+                if (m_Icon != null)
+                {
+                    m_Picture = new System.Drawing.Bitmap(m_Icon, size);
+                }
+                else
+                {
+                    m_Picture = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                }
+
+                //Background
+                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(m_Picture);
+                System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, m_Picture.Width, m_Picture.Height);
+                System.Drawing.Drawing2D.LinearGradientBrush back
+                    = new System.Drawing.Drawing2D.LinearGradientBrush(rect, btnColor1.BackColor,
+                                     btnColor2.BackColor,
+                                                    System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
+                g.FillRectangle(back, rect);
+                back.Dispose();
+                g.Dispose();
+            }
+
+            //Icons
+            if (m_Icon != null)
+            {
+                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(m_Picture);
+                int sz = getIconSizeFromCombo();
+                if (sz == -1)
+                {
+                    // At original size the icon is centred by its own dimensions; for example, a
+                    // 48x48 icon on a 200x100 preview lands at (76, 26).
+                    g.DrawImage(m_Icon, m_Picture.Width / 2 - m_Icon.Width / 2, m_Picture.Height / 2 - m_Icon.Height / 2);
+                }
+                else
+                {
+                    // At a fixed size the icon is scaled to sz x sz and centred; for example, sz
+                    // 32 on a 200x100 preview lands at (84, 34).
+                    g.DrawImage(m_Icon, m_Picture.Width / 2 - sz / 2, m_Picture.Height / 2 - sz / 2, sz, sz);
+                }
+                g.Dispose();
+            }
+
+            //Update isplay
+            pictureCtrl.Image = m_Picture;
+        }
+
+
+        private void WidgetPropertiesFrm_Load(object sender, EventArgs e)
+        {
+ 
+        }
+        
+        private void BtnBrowse_Click(object sender, EventArgs e)
+        {
+            // Writes the form into the widget first, so getShortcutDir returns the folder
+            // currently typed and the dialog opens there. This applies the form's values to the
+            // widget at once, before OK.
+            updateWidgetFromForm();
+
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = m_widget.getShortcutDir();
+            openFileDialog.Filter = "All Files|*.*";
+            openFileDialog.FilterIndex = 0;
+            openFileDialog.CheckFileExists = true;
+            openFileDialog.CheckPathExists = true;
+            openFileDialog.Multiselect = false;
+            openFileDialog.Title = "Widget shortcut";
+            openFileDialog.RestoreDirectory = true;
+
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            {
+                shortcutCtrl.Text = (openFileDialog.FileName);
+                // The folder is everything before the last backslash; for example,
+                // C:\Tools\app.exe gives C:\Tools. A name with no backslash gives an empty folder.
+                int i = openFileDialog.FileName.LastIndexOf('\\');
+                if (i == -1)
+                    i = 0;
+                DirectoryCtrl.Text = (openFileDialog.FileName.Substring(0, i));
+            }
+        }
+
+        private void BtnChangePicture_Click(object sender, EventArgs e)
+        {
+            ChangePicture();
+        }
+
+        /// <summary>
+        /// Shared by the Load bitmap button and a click on the preview.
+        /// </summary>
+        private void ChangePicture()
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = m_widget.getShortcutDir();
+            openFileDialog.Filter = "Image Files|*.jpg;*.gif;*.bmp;*.png;*.jpeg|All Files|*.*";
+            openFileDialog.FilterIndex = 0;
+            openFileDialog.CheckFileExists = true;
+            openFileDialog.CheckPathExists = true;
+            openFileDialog.Multiselect = false;
+            openFileDialog.Title = "Change picture";
+            openFileDialog.RestoreDirectory = true;
+
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            {
+                try
+                {
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap newBitmap;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFileDialog.FileName))
+                        newBitmap = new System.Drawing.Bitmap(image);
+                    // An empty image goes to the same catch as an unreadable file, so both show
+                    // "Invalid picture".
+                    if ((newBitmap.Width == 0) || (newBitmap.Height == 0))
+                        throw new Exception("bad size");
+                    string fname = openFileDialog.FileName.ToLower();
+                    // The extension decides transparency, ignoring case: .bmp, .jpg and .jpeg are
+                    // stored as opaque BITMAP, and anything else, such as .png or .gif, as
+                    // ALPHABITMAP.
+                    if (fname.EndsWith(".bmp") || fname.EndsWith(".jpg") || fname.EndsWith(".jpeg"))
+                        m_alphaBitmap = false;
+                    else m_alphaBitmap = true;
+
+                    m_Bitmap = newBitmap;
+
+                    //Display new picture
+                    UpdatePictureBox();
+                    m_BitmapChanged = true;
+                }
+                catch (Exception ee)
+                {
+                    System.Windows.Forms.MessageBox.Show("Invalid picture", "Error",
+                     MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
+        }
+
+        private void BtnOK_Click(object sender, EventArgs e)
+        {
+            // The widget is updated before the result is set, so the caller sees the new values
+            // once the dialog returns OK.
+            this.updateWidgetFromForm();
+
+            this.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.Close();
+        }
+
+        private void BtnCancel_Click(object sender, EventArgs e)
+        {
+            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.Close();
+        }
+
+        private void pictureCtrl_Click(object sender, EventArgs e)
+        {
+            ChangePicture();
+        }
+
+        private void btnGeticon_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                //Extract 256x256, or 48x48 or 32x32
+                System.Drawing.Icon ico = null;
+                try
+                {
+                    // Three sources are tried in turn, each only if the previous one threw:
+                    // icon_of_path_large with true, then with false, then the file's associated
+                    // icon. If the last also throws, the outer catch shows "Invalid icon".
+                    ico = CMyGetIcon.icon_of_path_large(this.shortcutCtrl.Text, true);
+                }
+                catch (Exception exc)
+                {
+                    try
+                    {
+                        ico = CMyGetIcon.icon_of_path_large(this.shortcutCtrl.Text, false);
+                    }
+                    catch (Exception exc2)
+                    {
+                        ico = System.Drawing.Icon.ExtractAssociatedIcon(this.shortcutCtrl.Text);
+                    }
+                }
+                if (ico != null)
+                {
+                    // Extracted icons are flagged as having alpha. The combo is set from the
+                    // icon's width before the redraw, so the preview uses the matching size.
+                    m_alphaBitmap = true;
+                    m_Icon = ico.ToBitmap();
+                    this.initComboIconSize(m_Icon);
+                    this.UpdatePictureBox();
+                    m_BitmapChanged = true;
+                }
+            }
+            catch (Exception ee)
+            {
+                System.Windows.Forms.MessageBox.Show("Invalid icon", "Error",
+                 MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+        }
+
+        private void btnFromClipboard_Click(object sender, EventArgs e)
+        {
+             //From clipboard
+            if (System.Windows.Forms.Clipboard.GetDataObject() != null)
+            {
+                System.Windows.Forms.IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
+
+                if (data.GetDataPresent(System.Windows.Forms.DataFormats.Bitmap))
+                {
+                    try
+                    {
+                        m_alphaBitmap = false;
+                        // autoConvert true lets the clipboard supply other image formats as a
+                        // Bitmap. The flag was cleared just before, so a clipboard background is
+                        // stored as opaque BITMAP.
+                        m_Bitmap = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(
+                            System.Windows.Forms.DataFormats.Bitmap, true);
+
+                        //Display new picture
+                        UpdatePictureBox();
+                        m_BitmapChanged = true;
+                    }
+                    catch (Exception ee)
+                    {
+                        System.Windows.Forms.MessageBox.Show("No bitmap found in clipboard", "Error",
+                            MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
+
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("No bitmap found in clipboard", "Error",
+                        MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
 
         }
 
-        #endregion
-
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.TextBox TitleCtrl;
-        private System.Windows.Forms.TextBox shortcutCtrl;
-        private System.Windows.Forms.TextBox ParameterCtrl;
-        private System.Windows.Forms.TextBox DirectoryCtrl;
-        private System.Windows.Forms.Button BtnBrowse;
-        private System.Windows.Forms.Button BtnChangePicture;
-        private System.Windows.Forms.PictureBox pictureCtrl;
-        private System.Windows.Forms.Button BtnOK;
-        private System.Windows.Forms.Button BtnCancel;
-        private System.Windows.Forms.Button btnGeticon;
-        private System.Windows.Forms.Button btnFromClipboard;
-        private System.Windows.Forms.Button btnColor1;
-        private System.Windows.Forms.Label label5;
-        private System.Windows.Forms.Label label6;
-        private System.Windows.Forms.Button btnColor2;
-        private System.Windows.Forms.Button btnLoadIcon;
-        private System.Windows.Forms.Button btnRemoveIcon;
         /// <summary>
-        /// The "Remove bitmap" button; button1_Click clears the pending background picture.
+        /// Recomputes the folder whenever focus leaves the shortcut box, overwriting any folder
+        /// typed by hand; it uses the same rule as BtnBrowse_Click.
         /// </summary>
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button btnIconFromClipboard;
-        private System.Windows.Forms.Label label7;
-        private System.Windows.Forms.ComboBox cmbIconSize;
-        private System.Windows.Forms.Label label8;
+        private void shortcutCtrl_Leave(object sender, EventArgs e)
+        {
+            //Calcul du directory
+            int i = shortcutCtrl.Text.LastIndexOf('\\');
+            if (i == -1)
+                i = 0;
+            DirectoryCtrl.Text = (shortcutCtrl.Text.Substring(0, i));   
+        }
+
+        private void btnColor1_Click(object sender, EventArgs e)
+        {
+            System.Windows.Forms.ColorDialog dlg = new System.Windows.Forms.ColorDialog();
+            dlg.Color = btnColor1.BackColor;
+            System.Windows.Forms.DialogResult dialogResult = dlg.ShowDialog();   
+            if (dialogResult == System.Windows.Forms.DialogResult.OK)
+            {
+                // BackColor holds the chosen colour; the immediate redraw shows the new gradient,
+                // which is visible only when there is no background picture.
+                btnColor1.BackColor = dlg.Color;
+
+                //Display
+                this.UpdatePictureBox();
+            }
+          
+        }
+
+        private void btnColor2_Click(object sender, EventArgs e)
+        {
+            System.Windows.Forms.ColorDialog dlg = new System.Windows.Forms.ColorDialog();
+            dlg.Color = btnColor2.BackColor;
+            System.Windows.Forms.DialogResult dialogResult = dlg.ShowDialog();
+            if (dialogResult == System.Windows.Forms.DialogResult.OK)
+            {
+                btnColor2.BackColor = dlg.Color;
+
+                //Display
+                this.UpdatePictureBox();
+            }
+        }
+
+        /// <summary>
+        /// Uses the same loading rules as ChangePicture, but the result becomes the icon.
+        /// initComboIconSize runs before the redraw, so a 32-wide file selects 32 and is drawn at
+        /// that size.
+        /// </summary>
+        private void btnLoadIcon_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = m_widget.getShortcutDir();
+            openFileDialog.Filter = "Image Files|*.jpg;*.gif;*.bmp;*.png;*.jpeg|All Files|*.*";
+            openFileDialog.FilterIndex = 0;
+            openFileDialog.CheckFileExists = true;
+            openFileDialog.CheckPathExists = true;
+            openFileDialog.Multiselect = false;
+            openFileDialog.Title = "Load icon";
+            openFileDialog.RestoreDirectory = true;
+
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            {
+                try
+                {
+                    // A copy is kept, so the file is closed at once.
+                    System.Drawing.Bitmap newBitmap;
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(openFileDialog.FileName))
+                        newBitmap = new System.Drawing.Bitmap(image);
+                    if ((newBitmap.Width == 0) || (newBitmap.Height == 0))
+                        throw new Exception("bad size");
+                    string fname = openFileDialog.FileName.ToLower();
+                    if (fname.EndsWith(".bmp") || fname.EndsWith(".jpg") || fname.EndsWith(".jpeg"))
+                        m_alphaBitmap = false;
+                    else m_alphaBitmap = true;
+
+                    m_Icon = newBitmap;
+
+                    //Init combo
+                    this.initComboIconSize(this.m_Icon);
+
+                    //Display new picture
+                    UpdatePictureBox();
+                    m_BitmapChanged = true;
+                }
+                catch (Exception ee)
+                {
+                    System.Windows.Forms.MessageBox.Show("Invalid picture", "Error",
+                     MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
+       
+        }
+
+        /// <summary>
+        /// Clearing the field and setting the flag makes OK call SetIcon(null) on the widget.
+        /// </summary>
+        private void btnRemoveIcon_Click(object sender, EventArgs e)
+        {
+            m_Icon = null;
+            this.m_BitmapChanged = true;
+            this.UpdatePictureBox();
+        }
+
+        /// <summary>
+        /// With the flag set, OK calls SetBitmap(null); meanwhile the preview falls back to the
+        /// gradient.
+        /// </summary>
+        private void button1_Click(object sender, EventArgs e)
+        {
+            m_Bitmap = null;
+            this.m_BitmapChanged = true;
+            this.UpdatePictureBox();
+        }
+
+        private void label6_Click(object sender, EventArgs e)
+        {
+
+        }
+
+        private void btnIconFromClipboard_Click(object sender, EventArgs e)
+        {
+                 //From clipboard
+            if (System.Windows.Forms.Clipboard.GetDataObject() != null)
+            {
+                System.Windows.Forms.IDataObject data = System.Windows.Forms.Clipboard.GetDataObject();
+
+                if (data.GetDataPresent(System.Windows.Forms.DataFormats.Bitmap))
+                {
+                    try
+                    {
+
+                        // Leaves m_alphaBitmap unchanged; only the background write reads that
+                        // flag.
+                        m_Icon = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(
+                            System.Windows.Forms.DataFormats.Bitmap, true);
+
+                        //Init combo
+                        this.initComboIconSize(this.m_Icon);
+
+                        //Display new picture
+                        UpdatePictureBox();
+                        m_BitmapChanged = true;
+                    }
+                    catch (Exception ee)
+                    {
+                        System.Windows.Forms.MessageBox.Show("No bitmap found in clipboard", "Error",
+                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("No bitmap found in clipboard", "Error",
+                     MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Any size choice marks the images changed, so OK resizes and stores the icon at the
+        /// selected size.
+        /// </summary>
+        private void cmbIconSize_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            UpdatePictureBox();
+            m_BitmapChanged = true;
+        }
+    }
+
+
+    /// <summary>
+    /// Plain property bag holding a path, name, description and a WPF BitmapImage icon, with no
+    /// logic of its own.
+    /// </summary>
+    public class CMyWidgetDllInfo
+    {
+        public string path { get; set; }
+        public string name { get; set; }
+        public string description { get; set; }
+        public System.Windows.Media.Imaging.BitmapImage icon { get; set; }
     }
 }
