@@ -370,8 +370,7 @@ namespace ShortcutWidget
                 {
                     try
                     {
-                        var bIcon = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Bitmap, true);
-                        this.m_Icon = bIcon;
+                        this.m_Icon = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Bitmap, true);
                         initComboIconSize(m_Icon);
                         m_Bitmap = null;
                         UpdatePictureBox();
@@ -427,8 +426,7 @@ namespace ShortcutWidget
                 {
                     try
                     {
-                        var bmap = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Bitmap, true);
-                        this.m_Bitmap = bmap;
+                        this.m_Bitmap = (System.Drawing.Bitmap)System.Windows.Forms.Clipboard.GetDataObject().GetData(System.Windows.Forms.DataFormats.Bitmap, true);
                         m_Icon = null;
                         UpdatePictureBox();
                         m_BitmapChanged = true;

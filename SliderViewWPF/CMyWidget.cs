@@ -146,12 +146,8 @@ namespace SliderViewWPF
             }
             if (string.IsNullOrEmpty(m_DLL))
                 m_DLL = "ShortcutWidget\\ShortcutWidget.dll";
-            
-            bool ret=true;
-           
-            ret = LoadWidgetContent(m_DLL, xmlsettings);
-            
-            return ret;
+
+            return LoadWidgetContent(m_DLL, xmlsettings);
         }
 
         /// <summary>

@@ -974,8 +974,7 @@ namespace SliderViewWPF
                 command.Parameters.AddWithValue("@IDWIDGET", widget.getID());
                 command.Parameters.AddWithValue("@KEYNAME", keyname);
 
-                long count = (long)command.ExecuteScalar();
-                return count;
+                return (long)command.ExecuteScalar();
             }
             catch (Exception e)
             {
@@ -1054,8 +1053,7 @@ namespace SliderViewWPF
             {
                 SQLiteCommand command = new SQLiteCommand("select count(*) FROM TWidget where Parent=@PARENT;", m_connection);
                 command.Parameters.AddWithValue("@PARENT", widget.getID());
-                long count = (long)command.ExecuteScalar();
-                return count;
+                return (long)command.ExecuteScalar();
             }
             catch (Exception e)
             {

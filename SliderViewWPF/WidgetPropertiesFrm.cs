@@ -63,8 +63,7 @@ namespace SliderViewWPF
             {
                 // Stored bytes are decoded through CMyBitmap; a null buffer leaves m_Bitmap null,
                 // meaning no background.
-                System.Drawing.Bitmap raw_bitmap = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
-                m_Bitmap = raw_bitmap;
+                m_Bitmap = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
             }
 
             //Load Icon
@@ -73,8 +72,7 @@ namespace SliderViewWPF
             if (buffer != null)
             {
                 // Same decoding for the icon; a null buffer leaves m_Icon null.
-                System.Drawing.Bitmap raw_bitmap = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
-                m_Icon = raw_bitmap;
+                m_Icon = (new CMyBitmap()).loadBitmap(buffer).getBitmap();
             }
 
             // Setting the index raises SelectedIndexChanged, whose handler redraws and sets
